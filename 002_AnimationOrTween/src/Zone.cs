@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/**
+ * @brief Типы зон для спавна деревьев
+ */
+public enum Zone
+{
+	Bottom,
+	Middle,
+	Top
+}
