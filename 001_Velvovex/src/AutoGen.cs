@@ -36,6 +36,7 @@ namespace Velvovex
 				builder.Append("{\n");
 				builder.Append('\t', 1).Append("\"plugins\":\n");
 				builder.Append('\t', 1).Append("[\n");
+				int addedPlugins = 0;
 				for (int i = 0; i < plugins.Count; i++)
 				{
 					// Only the first AutoGenContainerAttribute on the exact type counts; inherited
@@ -45,8 +46,9 @@ namespace Velvovex
 					{
 						var attribute = (AutoGenContainerAttribute)attributes[0];
 						log.Append("Add plugin " + attribute.Name);
-						// Plugin objects are appended with no comma between them, so with two or
-						// more supported plugins the array is not valid JSON.
+						// A comma closes the previous plugin object, before its newline.
+						if (addedPlugins++ > 0)
+							builder.Insert(builder.Length - 1, ",");
 						builder.Append(attribute.asJson(plugins[i], 2));
 					}
 					else

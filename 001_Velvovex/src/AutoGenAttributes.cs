@@ -155,9 +155,7 @@ namespace Velvovex
 				return "";
 			
 			StringBuilder builder = new StringBuilder();
-			builder.Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"").Append(obj).Append("\"\n");
-			// The "value" line lacks a trailing comma before "type", so this output is not strict
-			// JSON.
+			builder.Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"").Append(obj).Append("\",\n");
 			builder.Append('\t', depth).Append("\"type\":\n").Append('\t', depth + 1).Append("\"").Append(obj.GetType().Name).Append("\"\n");
 			return builder.ToString();
 		}

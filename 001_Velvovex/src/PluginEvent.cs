@@ -1,0 +1,10 @@
+namespace Velvovex
+{
+	/// <summary>
+	/// Events that PluginsManager sends to its plugins through HandleEvent.
+	/// </summary>
+	public enum PluginEvent
+	{
+		SaveSettings,
+	}
+}
