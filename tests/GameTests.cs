@@ -63,6 +63,17 @@ public class GameTests
 	}
 
 	[Fact]
+	public void RestartFromFinishOrPausePlaysAgain()
+	{
+		Run("ShowGameMenu", "key 1", "RestartGame");
+		Assert.Equal(GameState.Game, GameController.state);
+		Run("wait 1", "land");
+		Assert.Equal(1, GameController.GetScore());
+		Run("ShowPauseMenu", "RestartGame");
+		AssertPanel(game.gui.gamePanel, 1f);
+	}
+
+	[Fact]
 	public void PlayJumpsScoresLandingsAndSavesTheRun()
 	{
 		Run("ShowGameMenu");
@@ -143,8 +154,9 @@ public class GameTests
 		Assert.Equal(20, walls.Length);
 		for (int i = 0; i < walls.Length; i++)
 			Assert.Equal(5f * i, walls[i].transform.position.y);
-		foreach (GameObject pickup in Game.Get<GameObject[]>(game.level, "objects"))
-			Assert.True(pickup == null || pickup.transform.position.y >= 3f);
+		GameObject[] pickups = Game.Get<GameObject[]>(game.level, "objects");
+		for (int i = 0; i < pickups.Length; i++)
+			Assert.True(pickups[i] == null || pickups[i].transform.position.y == 3f + 2f * i);
 
 		Run("ShowGameMenu", "wait 1");
 		Assert.True(blocks[0].GetComponent<Animation>().isPlaying);
@@ -171,6 +183,7 @@ public class GameTests
 		Run("ShowShopMenu", "nextItem");
 		Assert.Equal("NOT ENOUGH DISTANCE\n0/3", game.shopUI.descriptionLabel.text);
 		Assert.True(game.shopUI.lockButton.activeSelf);
+		Assert.Equal("Cave Start(Clone)", Game.Get<GameObject>(game.level, "platformObject").name);
 		Assert.Equal("Cave", ShopController.getLockedBlock().label);
 		GameController.AdjustDistance(3);
 		Run("prevItem", "prevItem");
@@ -194,6 +207,14 @@ public class GameTests
 		Run("chooseItem");
 		Assert.Equal(GameState.Menu, GameController.state);
 		Assert.Equal("Ninja(Clone)", game.Player.gameObject.name);
+		Assert.Equal("money=50,best=0", Labels(game.gui.menuPanel));
+
+		// A restart of the program keeps the purchase and its price.
+		Engine.Clear();
+		game = new Game();
+		Assert.Equal(50, GameController.GetMoney());
+		Run("ShowShopMenu", "switchCharactersTab", "nextItem");
+		Assert.True(game.shopUI.chooseButton.activeSelf);
 	}
 
 	[Fact]

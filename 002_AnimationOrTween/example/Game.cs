@@ -251,7 +251,10 @@ public class Game
 			// The lowest pickup.
 			GameObject pickup = Nearest("objects", -1e4f);
 			if (pickup != null)
+			{
+				Console.WriteLine("Take " + pickup.name + " at y " + pickup.transform.position.y);
 				Player.gameObject.SendMessage("OnTriggerEnter", pickup.GetComponent<Collider>());
+			}
 		}
 		else if (words[0] == "trap" && hitZone != null)
 			hitZone.gameObject.SendMessage("OnTriggerEnter", Nearest("blocks", Player.transform.position.y).GetComponentsInChildren<BoxCollider>()[0]);

@@ -189,6 +189,8 @@ public class GameController : MonoBehaviour {
 			break;
 		case GameState.Restart:
 			instantiate.ResetGame ();
+			// Restart starts play again.
+			SwitchState (GameState.Game);
 			break;
 		case GameState.Shop:
 

@@ -67,7 +67,7 @@ public class LevelGenerator : MonoBehaviour
 	public void SwitchPlatform(GameObject platform)
 	{
 		SetPlatformPrefab(platform);
-		ResetPlayer();
+		ResetPlatform();
 	}
 	
 	public void SetPlatformPrefab(GameObject platform)
@@ -150,8 +150,8 @@ public class LevelGenerator : MonoBehaviour
 	private void ResetObjects()
 	{
 		objectIndex = 0;
-		// Reset uses offsetObjectHeight both as the start and as the step, while later generation
-		// steps by deltaObjectHeight.
+		// Reset starts at offsetObjectHeight and steps by deltaObjectHeight, as later generation
+		// does.
 		currentObjectHeight = offsetObjectHeight;
 		if(objects == null)
 		    objects = new GameObject[objectsCount];
@@ -167,7 +167,7 @@ public class LevelGenerator : MonoBehaviour
 			if(objects[i] != null)
 			    objects[i].transform.position = new Vector3(0.0f, currentObjectHeight, 0.0f);
 			
-			currentObjectHeight += offsetObjectHeight;
+			currentObjectHeight += deltaObjectHeight;
 		}
 	}
 	

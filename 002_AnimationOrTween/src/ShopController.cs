@@ -146,9 +146,9 @@ public class ShopController : MonoBehaviour {
 
 			if(instantiate.characterItems[_index].price > money)
 				return;
-			// Money is deducted in memory only; it reaches PlayerPrefs when GameController saves
-			// at Finish.
+			// The money left is saved with the unlock, since Menu reloads money from PlayerPrefs.
 			GameController.AdjustMoney(-instantiate.characterItems[_index].price);
+			PlayerPrefs.SetInt("money", GameController.GetMoney());
 			instantiate.characterItems[_index].isEnable = true;
 			instantiate.saveData();
 			break;
@@ -279,8 +279,8 @@ public class ShopController : MonoBehaviour {
 	}
 
 	private void loadCharacters() {
-		// Replaces the array filled by loadData in Awake, so unlock flags loaded there are lost
-		// and every new item starts locked.
+		// Replaces the array filled by loadData in Awake, so the unlock flags are loaded again
+		// below for the new items.
 		characterItems = new CharacterItem[names.Length];
 		int delta = 0;
 		for (int i = 0; i < names.Length; i++) {
@@ -297,6 +297,7 @@ public class ShopController : MonoBehaviour {
 			characterItems[i].price = delta;
 			delta += moneyDelta;
 		}
+		loadData ();
 		// Both calls expect index 0 to exist and load successfully.
 		SelectItem (0, Type.Character);
 		ChooseItem (0, Type.Character);
