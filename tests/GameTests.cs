@@ -48,6 +48,7 @@ public class GameTests
 		Run("ShowMainMenu");
 		AssertPanel(game.gui.menuPanel, 1f);
 		Assert.Equal("money=7,best=0", Labels(game.gui.menuPanel));
+		Assert.False(game.Command("fly"));
 		Run("ShowGameMenu", "wait 1", "land");
 		AssertPanel(game.gui.gamePanel, 1f);
 		Assert.Equal("money=7,score=1,distance=1", Labels(game.gui.gamePanel));
