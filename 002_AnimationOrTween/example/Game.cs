@@ -237,7 +237,7 @@ public class Game
 		string[] words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0)
 			return false;
-		HitZone hitZone = words.Length > 1 ? Zone(words[1]) : null;
+		HitZone hitZone = words.Length == 2 && (words[0] == "trap" || words[0] == "water") ? Zone(words[1]) : null;
 		if (buttons.ContainsKey(words[0]))
 			buttons[words[0]].SendMessage(words[0], null);
 		else if (words[0] == "tap")
