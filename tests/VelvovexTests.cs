@@ -15,6 +15,14 @@ public struct TestLimits
 	public int max;
 }
 
+// A type that refers back to itself.
+[AGStructType("Node")]
+public class TestNode
+{
+	[AGValue("Node", "next")]
+	public TestNode next;
+}
+
 [AGStructType("GraphicsSettings")]
 [AGPlugin("Graphics", "Graphics settings")]
 public class TestGraphics
@@ -23,6 +31,15 @@ public class TestGraphics
 	public TestQuality quality;
 	[AGValue("Limits", "limits")]
 	public TestLimits limits;
+	[AGValue("Node", "node")]
+	public TestNode node;
+}
+
+[AutoGenContainer("Video", "Video settings")]
+public class VideoPlugin : ExampleListener
+{
+	[AutoGenValue("quality", "Texture quality")]
+	public TestQuality quality;
 }
 
 public class VelvovexTests
@@ -84,6 +101,24 @@ public class VelvovexTests
 	}
 
 	[Fact]
+	public void LoadReadsBackEnumsNullStringsAndQuotes()
+	{
+		VideoPlugin video = Program.AddPlugin<VideoPlugin>(manager);
+		video.quality = TestQuality.High;
+		storage.folder = null;
+		sound.Channel = "C:\\out \"left\"";
+		Assert.True(AutoGen.GenerateAutoGenFile(new List<IEventListener>(manager.GetComponentsInChildren<IEventListener>())));
+		video.quality = TestQuality.Low;
+		storage.slots = 0;
+		sound.Channel = "mono";
+		Assert.True(AutoGen.LoadAutoGenFile());
+		Assert.Equal(TestQuality.High, video.quality);
+		Assert.Equal("", storage.folder);
+		Assert.Equal(3, storage.slots);
+		Assert.Equal("C:\\out \"left\"", sound.Channel);
+	}
+
+	[Fact]
 	public void LoadWithoutTheFileFailsAndLogsAnError()
 	{
 		File.Delete(AutoGen.AUTOGEN_FILE);
@@ -105,6 +140,7 @@ public class VelvovexTests
 		Assert.Equal("enum", quality["basetype"]);
 		Assert.Equal(4, find((ArrayList)quality["values"], "High")["value"]);
 		Assert.Equal("int", find((ArrayList)find(types, "Limits")["fields"], "max")["type"]);
+		Assert.Equal("Node", find((ArrayList)find(types, "Node")["fields"], "next")["type"]);
 		Hashtable plugin = find((ArrayList)schema["params"], "Graphics");
 		Assert.Equal("GraphicsSettings", plugin["type"]);
 		Assert.Equal("Graphics settings", plugin["description"]);
@@ -120,6 +156,7 @@ public class VelvovexTests
 		Assert.Equal(2, data.DataVersion);
 		Assert.Equal(800, data.GetInt("screen.width"));
 		Assert.Equal(1.5f, data.GetFloat("screen.scale"));
+		Assert.Equal(800f, data.GetFloat("screen.width"));
 		Assert.Equal("high", data.GetString("screen.modes[1]"));
 		Assert.Equal(20, data.GetInt("screen.areas[0].top"));
 		Assert.Equal(5, data.GetInt("screen.height", 5));

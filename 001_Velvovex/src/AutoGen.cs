@@ -275,7 +275,9 @@ namespace Velvovex
 		}
 		public float GetFloat(string paramName, float defaultValue = 0)
 		{
-			return (float)GetObject(paramName, defaultValue);
+			// A whole number is stored as int.
+			object value = GetObject(paramName, defaultValue);
+			return value is int ? (int)value : (float)value;
 		}
 		public bool GetBool(string paramName, bool defaultValue = false)
 		{

@@ -104,9 +104,9 @@ namespace Velvovex
 						log.AppendWarning("Can't find prop for key " + ((AutoGenValueAttribute)attributes[0]).Name);
 					else
 					{
-						// Values are stored as strings, so Convert.ChangeType parses them; enums
-						// and types without IConvertible throw and abort the load.
-						prop.SetValue(obj, Convert.ChangeType(value, prop.PropertyType), new object[0]);
+						// Values are stored as strings: enums parse their names, the rest go through
+						// Convert.ChangeType; types without IConvertible throw and abort the load.
+						prop.SetValue(obj, prop.PropertyType.IsEnum ? Enum.Parse(prop.PropertyType, value) : Convert.ChangeType(value, prop.PropertyType), new object[0]);
 						log.Append("Apply value " + value + " to " + ((AutoGenValueAttribute)attributes[0]).Name);
 					}
 				}
@@ -121,7 +121,7 @@ namespace Velvovex
 						log.AppendWarning("Can't find prop for key " + ((AutoGenValueAttribute)attributes[0]).Name);
 					else
 					{
-						field.SetValue(obj, Convert.ChangeType(value, field.FieldType));
+						field.SetValue(obj, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 						log.Append("Apply value " + value + " to " + ((AutoGenValueAttribute)attributes[0]).Name);
 					}
 				}
@@ -149,13 +149,12 @@ namespace Velvovex
 		public AutoGenValueAttribute(string name, string desciption) : base(name, desciption) { }
 		protected override string asJsonData(object obj, int depth)
 		{
-			// A null member value writes no value or type, leaving an entry with only name and
-			// description.
+			// A null member value writes an empty value and no type.
 			if (obj == null)
-				return "";
+				return new StringBuilder().Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"\"\n").ToString();
 			
 			StringBuilder builder = new StringBuilder();
-			builder.Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"").Append(obj).Append("\",\n");
+			builder.Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"").Append(obj.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"")).Append("\",\n");
 			builder.Append('\t', depth).Append("\"type\":\n").Append('\t', depth + 1).Append("\"").Append(obj.GetType().Name).Append("\"\n");
 			return builder.ToString();
 		}
@@ -190,6 +189,9 @@ namespace Velvovex
 			result["name"] = name;
 			result["description"] = description;
 			result["basetype"] = baseType;
+			// Stored before its members are compiled, so a type that refers back to itself ends
+			// the recursion.
+			compiledTypes[name] = result;
 			compileType(type, result, availableTypes, compiledTypes);
 			return result;
 		}
@@ -253,8 +255,8 @@ namespace Velvovex
 						// Built-in type names need no entry in the types list.
 						case "string": case "int":	case "float": case "bool": break;
 						default:
-							// Compiles a referenced AG type once; a type that refers to itself by
-							// value recurses without end, since it is stored only after compiling.
+							// Compiles a referenced AG type once; CompileType stores it before its
+							// members, so a cycle of types ends.
 							if (!compiledTypes.ContainsKey(propType))
 							{
 								if (!availableTypes.ContainsKey(propType))
