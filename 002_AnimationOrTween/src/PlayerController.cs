@@ -79,6 +79,8 @@ public class PlayerController : MonoBehaviour {
 		isDead = false;
 		isGrounded = true;
 		collideTimer = 0f;
+		// A delayed hit still pending belongs to the run that is reset.
+		StopAllCoroutines();
 		mRigidBody.isKinematic = false;
 		mRigidBody.detectCollisions = true;
 		mAnimator.SetInteger("Hit", -1);
@@ -310,8 +312,8 @@ public class PlayerController : MonoBehaviour {
 	}
 	
 	private void FixedUpdate() {
-		// Unscaled, so slow motion and pause do not change the scoring rate.
-		collideTimer += Time.unscaledDeltaTime;
+		// The real time of each fixed step, so slow motion does not change the scoring rate.
+		collideTimer += Time.fixedUnscaledDeltaTime;
 	}
 	
 	/// <summary>

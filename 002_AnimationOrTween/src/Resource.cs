@@ -37,9 +37,8 @@ public class Resource : MonoBehaviour
 		    break;
 		}
 
-		// The effect uses destroyObject's transform, so destroyFX set without destroyObject
-		// throws.
-		if(destroyFX != null)
+		// The effect uses destroyObject's transform, so it needs both.
+		if(destroyFX != null && destroyObject != null)
 		    Instantiate(destroyFX, destroyObject.transform.position, destroyObject.transform.rotation);
 		
 		if(destroyObject != null)

@@ -285,8 +285,7 @@ public class ShopController : MonoBehaviour {
 		int delta = 0;
 		for (int i = 0; i < names.Length; i++) {
 			GameObject item = Resources.Load("Prefabs/" + names[i], typeof(GameObject)) as GameObject;
-			// A failed load leaves a null entry, and later loops over characterItems will throw on
-			// it.
+			// A failed load is logged, gets no price and is left out of the items below.
 			if(item == null) {
 				Debug.Log ("Character '" + names[i] + "' not loaded!");
 				continue;
@@ -297,6 +296,7 @@ public class ShopController : MonoBehaviour {
 			characterItems[i].price = delta;
 			delta += moneyDelta;
 		}
+		characterItems = Array.FindAll(characterItems, ci => ci != null);
 		loadData ();
 		// Both calls expect index 0 to exist and load successfully.
 		SelectItem (0, Type.Character);
@@ -320,9 +320,9 @@ public class ShopController : MonoBehaviour {
 	 */
 	
 	private void OnEnable() {
-		// A second shop logs an error and does not subscribe; re-enabling the registered one also
-		// logs, because instantiate stays set.
-		if (instantiate != null) {
+		// A second shop logs an error and does not subscribe; the registered one subscribes again
+		// when it is re-enabled.
+		if (instantiate != null && instantiate != this) {
 			Debug.LogError("ERROR: Shop controller already exist.");
 			return;
 		}

@@ -12,7 +12,7 @@ public class ShopUIController : MonoBehaviour {
 	}
 
 	// Редуцируем синглтон
-	private ShopUIController instantiate;
+	private static ShopUIController instantiate;
 	
 	// GUI Elements
 	public Tab tab;

@@ -274,6 +274,11 @@ namespace UnityEngine
 		{
 			Engine.Resume(this, routine);
 		}
+
+		public void StopAllCoroutines()
+		{
+			Engine.Stop(this);
+		}
 	}
 
 	public class Transform : Component
