@@ -149,9 +149,9 @@ namespace Velvovex
 		public AutoGenValueAttribute(string name, string desciption) : base(name, desciption) { }
 		protected override string asJsonData(object obj, int depth)
 		{
-			// A null member value writes an empty value and no type.
+			// A null member value is written as an empty string.
 			if (obj == null)
-				return new StringBuilder().Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"\"\n").ToString();
+				obj = "";
 			
 			StringBuilder builder = new StringBuilder();
 			builder.Append('\t', depth).Append("\"value\":\n").Append('\t', depth + 1).Append("\"").Append(obj.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"")).Append("\",\n");
