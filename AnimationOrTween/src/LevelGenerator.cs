@@ -356,9 +356,7 @@ public class LevelGenerator : MonoBehaviour
 	 */
 	private GameObject GenerateObject()
 	{
-		GameObject item = null;
-		
-		item = GenerateBonus();
+		GameObject item = GenerateBonus();
 		if(item == null)
 			item = GenerateCoints();
 		

@@ -152,7 +152,7 @@ public class PlayerController : MonoBehaviour {
 		stuckPosition = position;
 		isStuck = true;
 		// The int overload of Random.Range excludes the upper bound, giving 0..5 for six clips.
-		int i = UnityEngine.Random.Range ((int)0, (int)screamSoundCount);
+		int i = UnityEngine.Random.Range (0, screamSoundCount);
 		AudioClip clip = screamSounds[i];
 		AudioController.PlaySound (clip);
 	}
@@ -242,7 +242,6 @@ public class PlayerController : MonoBehaviour {
 		for (int i = 0; i < screamSoundCount; i++) {
 			// Clip names are numbered from 1, so index 0 loads "scream_01".
 			string path = audioPath + screamSoundPath + (i+1);
-			screamSounds[i] = new AudioClip();
 			screamSounds[i] = Resources.Load(path, typeof(AudioClip)) as AudioClip;
 			if (screamSounds[i] == null) Debug.LogError(path + " not loaded!");
 		}

@@ -198,7 +198,7 @@ public class ShopUIController : MonoBehaviour {
 		index--;
 		int size = tab == Tab.Block ? ShopController.getItemsCount (ShopController.Type.Block) : ShopController.getItemsCount (ShopController.Type.Character);
 		if (index < 0)
-			index = (int)(size-1);
+			index = size-1;
 		selectItem ();
 	}
 
